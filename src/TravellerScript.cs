@@ -22,17 +22,18 @@ public class TravellerScript : MonoBehaviour {
 	}
 
 	void FixedUpdate(){
+		Rigidbody2D rigidbody = GetComponent<Rigidbody2D>();
 		if(!idle){
 			if(walk){
-				Rigidbody2D rigidbody = GetComponent<Rigidbody2D>();
 				rigidbody.velocity = new Vector2(direction == "right" ? speed : -speed, rigidbody.velocity.y);
 			}
+		}else{
+			rigidbody.velocity = new Vector2(0, rigidbody.velocity.y);
 		}
 	}
 
 	/// <summary>
-	/// Sets both animator flags together so they match the physics state; idle stops FixedUpdate
-	/// from setting velocity.
+	/// Sets both animator flags together so they match the physics state; idle stops the traveller.
 	/// </summary>
 	public void changeMode(bool idl, bool wal){
 		idle = idl;
