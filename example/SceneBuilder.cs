@@ -22,6 +22,7 @@ public static class SceneBuilder {
 		gameScript.dayCursorTexture = new Texture2D{name = "dayCursor"};
 		gameScript.nightCursorTexture = new Texture2D{name = "nightCursor"};
 		gameScript.titleAnim = Make<Animator>("Title", 0, 0);
+		gameScript.titleAnim.SetBool("Active", true);
 
 		CameraScript cameraScript = gameScript.cameraScript = Make<CameraScript>("Camera", 0, 0);
 		cameraScript.mode = "DontMove";
