@@ -36,11 +36,7 @@ namespace UnityEngine {
 
 		/// <summary>Takes an object and its children out of the running scene, to be copied by Instantiate.</summary>
 		public static GameObject Prefab(GameObject go){
-			objects.Remove(go);
-			foreach(Transform child in go.transform.children){
-				Prefab(child.gameObject);
-			}
-			return go;
+			return Leave(go, false);
 		}
 
 		public static void Run(float seconds){
@@ -82,8 +78,8 @@ namespace UnityEngine {
 			}
 		}
 
-		static List<MonoBehaviour> Behaviours(){
-			return Object.FindObjectsOfType<MonoBehaviour>().ToList();
+		static MonoBehaviour[] Behaviours(){
+			return Object.FindObjectsOfType<MonoBehaviour>();
 		}
 
 		static void Send(IEnumerable<MonoBehaviour> behaviours, string method, params object[] args){
@@ -140,11 +136,16 @@ namespace UnityEngine {
 
 		/// <summary>Takes an object and its children out of the scene; their behaviours, timers and coroutines stop.</summary>
 		internal static void Remove(GameObject go){
-			go.destroyed = true;
+			Leave(go, true);
+		}
+
+		static GameObject Leave(GameObject go, bool destroyed){
+			go.destroyed = destroyed;
 			objects.Remove(go);
 			foreach(Transform child in go.transform.children){
-				Remove(child.gameObject);
+				Leave(child.gameObject, destroyed);
 			}
+			return go;
 		}
 
 		/// <summary>Copies a prefab's objects and components; references to its own parts point at the copy's.</summary>
