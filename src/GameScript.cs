@@ -264,7 +264,7 @@ public class GameScript : MonoBehaviour {
 		}
 
 		// The fire pit is placed at the camera's x, which stays hidden while the screen is black.
-		firePit = Instantiate(firePitPrefab, new Vector3(cameraScript.transform.position.x, -0.5f, 0), new Quaternion(0,0,0,0)) as GameObject;
+		firePit = Instantiate(firePitPrefab, new Vector3(cameraScript.transform.position.x, -0.5f, 0), Quaternion.identity) as GameObject;
 
 		Invoke("createFirePitArrow", 5f);
 
@@ -320,7 +320,7 @@ public class GameScript : MonoBehaviour {
 					createSpider(1);
 				}else if(enemyCounter > 8){
 					if(Random.Range(0, 3) == 0){
-						createScorpion(3);
+						createScorpion(2);
 					}else{
 						createSpider(2);
 					}

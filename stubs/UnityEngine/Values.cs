@@ -35,6 +35,8 @@ namespace UnityEngine {
 	public struct Quaternion {
 		public Quaternion(float x, float y, float z, float w){
 		}
+
+		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 	}
 
 	public struct Color {
