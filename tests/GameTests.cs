@@ -249,8 +249,9 @@ public class GameTests {
 				ClickableObstacleScript cos = enemy.GetComponent<ClickableObstacleScript>();
 				int i = seen.Count - 1;
 				(string, float, int, float, float) expected = i < 4 ? ("Scorpion", 0.3f, 1, 1, 4) : i < 7 ? ("Spider", 0.3f, 1, 1, 25 / 6f)
-					: i == 19 ? ("Scorpion", 0.7f, 5, 1.5f, 1.5f) : enemy.gameObject.name != "Scorpion" ? (i < 12 ? ("Spider", 0.4f, 3, 1, 3) : ("Spider", 0.5f, 5, 1, 2))
-					: i < 12 ? ("Scorpion", 0.4f, 2, 3.5f, 3.5f) : ("Scorpion", 0.5f, 3, 2.5f, 2.5f);
+					: i == 19 ? ("Scorpion", 0.7f, 5, 1.5f, 1.5f) : enemy.gameObject.name == "Scorpion"
+					? (i < 12 ? ("Scorpion", 0.4f, 2, 3.5f, 3.5f) : ("Scorpion", 0.5f, 3, 2.5f, 2.5f))
+					: i < 12 ? ("Spider", 0.4f, 3, 1, 3) : ("Spider", 0.5f, 5, 1, 2);
 				Assert.Equal(expected.Item1, enemy.gameObject.name);
 				Assert.Equal((expected.Item2, expected.Item3), (enemy.transform.localScale.x, cos.clickNeeded));
 				Assert.InRange(enemy.speed, expected.Item4, expected.Item5);
