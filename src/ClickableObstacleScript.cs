@@ -37,7 +37,7 @@ public class ClickableObstacleScript : MonoBehaviour {
 	}
 
 	public void createDust(){
-		GameObject dust = (GameObject) Instantiate(dustParticles);
+		GameObject dust = Instantiate(dustParticles);
 		// The dust goes one unit lower and one unit closer to the camera on z, so it draws in
 		// front of the sprite.
 		dust.transform.position = new Vector3(transform.position.x, transform.position.y - 1f, transform.position.z - 1f);

@@ -264,7 +264,7 @@ public class GameScript : MonoBehaviour {
 		}
 
 		// The fire pit is placed at the camera's x, which stays hidden while the screen is black.
-		firePit = Instantiate(firePitPrefab, new Vector3(cameraScript.transform.position.x, -0.5f, 0), Quaternion.identity) as GameObject;
+		firePit = Instantiate(firePitPrefab, new Vector3(cameraScript.transform.position.x, -0.5f, 0), Quaternion.identity);
 
 		Invoke("createFirePitArrow", 5f);
 
@@ -355,7 +355,7 @@ public class GameScript : MonoBehaviour {
 	}
 
 	public void createScorpion(int dif){
-		GameObject g = Instantiate(scorpion) as GameObject;
+		GameObject g = Instantiate(scorpion);
 		EnemyScript es = g.GetComponent<EnemyScript>();
 		ClickableObstacleScript cos = g.GetComponent<ClickableObstacleScript>();
 		es.direction = "left";
@@ -391,7 +391,7 @@ public class GameScript : MonoBehaviour {
 	}
 
 	public void createSpider(int dif){
-		GameObject g = Instantiate(spider) as GameObject;
+		GameObject g = Instantiate(spider);
 		EnemyScript es = g.GetComponent<EnemyScript>();
 		ClickableObstacleScript cos = g.GetComponent<ClickableObstacleScript>();
 		es.direction = "left";
@@ -487,7 +487,7 @@ public class GameScript : MonoBehaviour {
 	}
 
 	public GameObject createArrow(Vector3 pos, float angle){
-		GameObject arrow = (GameObject) Instantiate(arrowPrefab);
+		GameObject arrow = Instantiate(arrowPrefab);
 		arrow.transform.position = pos;
 		arrow.transform.eulerAngles = new Vector3(0, 0, angle);
 		return arrow;

@@ -7,7 +7,7 @@ public class UIScript : MonoBehaviour {
 	public Color textColor = Color.black;
 
 	public void createText(string text, Vector2 position, float time){
-		GameObject bt = Instantiate(basicText) as GameObject;
+		GameObject bt = Instantiate(basicText);
 		// Parented to the UI, so position is local to the canvas; the color is taken from
 		// textColor when the text is made.
 		bt.transform.SetParent(transform);
