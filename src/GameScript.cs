@@ -41,7 +41,7 @@ public class GameScript : MonoBehaviour {
 	public AudioClip battleMusic;
 	public AudioClip endMusic;
 	public GameObject arrowPrefab;
-	private IEnumerator musicFadeInCoroutine; //Coroutine from musicStopFade
+	private IEnumerator musicFadeOutCoroutine; //Coroutine from musicFadeOut
 
     
 	public Texture2D dayCursorTexture;
@@ -228,13 +228,13 @@ public class GameScript : MonoBehaviour {
 			cameraScript.target = new Vector2(300, 0);
 			cameraScript.changeMode("MoveToTarget");
 
-			musicFadeInCoroutine = musicStopFadeIn(); //Fade out music before the credits start
-			StartCoroutine(musicFadeInCoroutine);
+			musicFadeOutCoroutine = musicFadeOut(); //Fade out music before the credits start
+			StartCoroutine(musicFadeOutCoroutine);
 		}
 		else if(step == 27){
 			// Stops the fade started at step 26 before restoring the volume, or it would keep
 			// lowering it.
-			StopCoroutine(musicFadeInCoroutine);
+			StopCoroutine(musicFadeOutCoroutine);
 			music.Stop();
 			music.volume = 1;
 			music.clip = endMusic;
@@ -461,7 +461,7 @@ public class GameScript : MonoBehaviour {
 		createEnemy = true;
 	}
 
-	public IEnumerator musicStopFadeIn(){
+	public IEnumerator musicFadeOut(){
 
 		while(music.volume > 0f){
 			// The volume falls by 10% every 0.05 s and is set to zero below 0.001, so the loop
